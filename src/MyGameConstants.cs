@@ -1,0 +1,160 @@
+using UnityEngine;
+
+public class MyGameConstants 
+{
+    // COMMON
+    public const string APP_BUNDLE_NAME = "com.dratavan.guessthesound";
+
+    public static string DB_CONNECTION_STRING_FILE_QUESTION;
+    public static string DB_CONNECTION_STRING_FILE_GAMESTATE;
+    public static string DB_CONNECTION_STRING_FILE_HINT;
+    
+    public const int MAX_VIDEO_PLAY_PER_DAY = 5;
+
+    public const string VUNGLE_APP_ID = "YOUR_VUNGLE_APP_ID";
+    public const string VUNGLE_APP_ID_IOS = "test";
+
+    public const string FLURRY_APP_API_KEY = "YOUR_FLURRY_API_KEY";
+    public const string FLURRY_ID_BANNER = "Guess the Sound - Banner";
+    public const string FLURRY_ID_INTERSTITIAL = "Guess the Sound - Interstitial";
+    public const string FLURRY_ID_VIDEO = "Guess the Sound - Video";
+
+    public const string INMOBI_ID = "YOUR_INMOBI_ID";
+    public const string INMOBI_ID_INTERSTITIAL = "YOUR_INMOBI_INTERSTITIAL_ID";
+    
+    public const string ADMOB_ID_BANNER_ANDROID = "YOUR_ADMOB_BANNER_ID";
+    public const string ADMOB_ID_INTERSTITIAL_ANDROID = "YOUR_ADMOB_INTERSTITIAL_ID";
+	public const string ADMOB_TEST_DEVICE = "YOUR_ADMOB_TEST_DEVICE_ID";
+	public const int ADMOB_NUMBER_SCREENS_FOR_INTERSTITIAL = 70;
+    
+    public const string AD_NETWORK_SELECT_URL = "http://dratavan.example/select_ad_network_v2.php";
+    public const string IN_APP_AD_URL = "http://dratavan.example/in_app_ad.php";
+    public const string IN_APP_AD_PLATFORM = "1"; // Android
+    public const string ADCOLONY_CLIENT_OPTIONS = "version:1.00,store:google";
+    public const string ADCOLONY_APPID = "YOUR_ADCOLONY_APP_ID";
+    public const string ADCOLONY_ZONEID = "YOUR_ADCOLONY_ZONE_ID";            
+ 
+    // Google Play Licensing
+    public const string GOOGLE_PLAY_SECRET = "YOUR_GOOGLE_PLAY_LICENSE_KEY";
+
+    // IN APP ITEMS
+    public const string COIN_PACK1_ID = "coinpack1";
+    public const string COIN_PACK2_ID = "coinpack2";
+    public const string COIN_PACK3_ID = "coinpack3";
+    public const string COIN_PACK4_ID = "coinpack4";
+    public const string COIN_PACK5_ID = "coinpack5";
+
+    public static int COIN_PACK1_COIN_AMOUNT = 1000;
+    public static int COIN_PACK2_COIN_AMOUNT = 2500;
+    public static int COIN_PACK3_COIN_AMOUNT = 7500;
+    public static int COIN_PACK4_COIN_AMOUNT = 20000;
+    public static int COIN_PACK5_COIN_AMOUNT = 50000;
+    public static string COIN_PACK1_DEFAULT_PRICE = "$0.99";
+    public static string COIN_PACK2_DEFAULT_PRICE = "$1.99";
+    public static string COIN_PACK3_DEFAULT_PRICE = "$4.99";
+    public static string COIN_PACK4_DEFAULT_PRICE = "$9.99";
+    public static string COIN_PACK5_DEFAULT_PRICE = "$19.99";
+
+    public const int COIN_FIRST_TIME = 1000;
+    public const int COIN_FREE_PER_DAY = 30;
+    public const int COIN_SOLVE_LEVEL = 30;
+    public const int COIN_SOLVE_STAGE = 100;
+    public const int COIN_SOLVE_CATEGORY = 100;
+    public const int COIN_HINT_SHOW_LETTER = 200;
+    public const int COIN_HINT_REMOVE_LETTER = 50;
+    public const int COIN_HINT_SOLVE_QUESTION = 300;
+	public const int COIN_FACEBOOK_APP_SHARE = 250; 
+	public const int COIN_FACEBOOK_LIKE_US = 250; 
+	public const int COIN_RATE_APP = 250; 
+    public const int COIN_WATCH_VIDEO = 30; 
+    
+    // COMMON LINKS
+    public const string APP_MARKET_URL = "market://details?id=com.dratavan.guessthesound";
+    public const string APP_WEB_URL = "http://play.google.com/store/apps/details?id=com.dratavan.guessthesound";
+    public const string COMPANY_NAME = "DrataVan";
+    public const string COMPANY_URL = "www.dratavan.example";
+    public const string WEBSITE_URL = "market://search?q=pub:DrataVan";
+    public const string FACEBOOK_PAGE_URL = "http://www.facebook.com/dratavan";
+    public const string FACEBOOK_MARKET_URL = "fb://page/YOUR_FACEBOOK_PAGE_ID";
+    
+    
+    // COMMON FORMATS
+    public const bool USE_CHOOSE_CATEGORY = false;
+    public const bool USE_CHOOSE_STAGE = true;
+    public const bool USE_CHOOSE_LEVEL = true;
+    public const bool USE_IMAGE_IN_LEVEL_BUTTON = false;
+
+
+    // COMMON FONT
+    public static string FONT_TITLE_KOREAN = "Fonts/aHanuiM";
+    public static string FONT_TITLE_LATIN = "Fonts/Cabin-Bold-TTF";
+    public static string FONT_MESSAGE_LATIN = "Fonts/MICROSS";
+    public static string FONT_MESSAGE_KOREAN = "Fonts/aHanuiL";
+    public static string FONT_OTHER_LATIN = "Fonts/Broadway_latin";
+    public static string FONT_OTHER_KOREAN = "Fonts/aHanuiM";
+    public static float FONT_TITLE_KOREAN_Y_CHANGE = 2; // correct the font position
+    public static float FONT_MESSAGE_KOREAN_Y_CHANGE = 2; // correct the font position
+    public static float FONT_OTHER_KOREAN_Y_CHANGE = 2; // correct the font position
+
+
+    // COMMON TEXTS
+    public static string[] AVAILABLE_LANGUAGES= new string[] {"English", "Spanish", "Korean", "Italian", "Portuguese", "German", "French"};
+
+    public const bool ONLY_USE_DEFAULT_LANGUAGE = false;
+    public const string DEFAULT_LANGUAGE = "English";
+    public const bool SUPPORT_KOREAN = false;
+
+    // COMMON ID PREFIXES
+    public const int PREFIX_ANSWER_ID = 1000;
+    public const int PREFIX_OPTION_ID = 2000;
+    public const int PREFIX_OPTION_BACK_ID = 3000;
+    public const int PREFIX_ANSWER_BLANK_SPACE_ID = 4000;
+    public const int PREFIX_STAGE_BUTTON_ID = 5000;
+    public const int PREFIX_LEVEL_BUTTON_ID = 6000;
+    public const int PREFIX_IP_APP_AD_ID = 7000;
+    
+    // LOCAL YOL::MY YOL
+    public const string LOCAL_YOLSE = "YOUR_LOCAL_YOLSE_KEY";
+    
+    
+    public static string FILE_QUESTION_NAME = "libquest.dll";
+    public static string FILE_GAMESTATE_NAME = "libgamestate.dll";
+    public static string FILE_HINT_NAME = "libhint.dll";
+
+    
+    public static void SetCategory()
+    {
+        switch ( MyPlayerPrefsManager.loadLanguage() )
+        {
+        case "English":
+            MyPlayerPrefsManager.saveCategoryToPlay(1);
+            break;
+        case "Spanish":
+            MyPlayerPrefsManager.saveCategoryToPlay(2);
+            break;
+        case "Korean":
+            MyPlayerPrefsManager.saveCategoryToPlay(3);
+            break;
+        case "Portuguese":
+            MyPlayerPrefsManager.saveCategoryToPlay(4);
+            break;
+        case "Italian":
+            MyPlayerPrefsManager.saveCategoryToPlay(5);
+            break;
+        case "German":
+            MyPlayerPrefsManager.saveCategoryToPlay(6);
+            break;
+        case "French":
+            MyPlayerPrefsManager.saveCategoryToPlay(7);
+            break;
+        case "Japanese":
+            MyPlayerPrefsManager.saveCategoryToPlay(8);
+            break;
+        default:
+            MyPlayerPrefsManager.saveLanguage(DEFAULT_LANGUAGE);
+            MyPlayerPrefsManager.saveCategoryToPlay(1);
+            break;
+        }
+        
+    }
+}
