@@ -1,0 +1,8 @@
+public enum MyScreensEnum
+{
+    ChooseCategoryScreen,
+    ChooseStageScreen,
+    ChooseLevelScreen,
+    PlayScreen,
+    HintDialogBox
+}
