@@ -100,6 +100,9 @@ public static class Program
         UISlider bar = go.GetComponent<UISlider>();
         if (bar != null)
             line += ": bar " + bar.value.ToString("0.##");
+        UITexture picture = go.GetComponent<UITexture>();
+        if (picture != null && picture.mainTexture != null)
+            line += ": picture";
         UIButton button = go.GetComponent<UIButton>();
         if (button != null && !button.isEnabled)
             line += " (disabled)";
