@@ -54,14 +54,20 @@ public static class Program
         if (target == null)
             throw new ArgumentException("no shown object named " + words[1]);
         if (words[0] == "click")
+        {
             target.SendMessage("OnClick");
-        else if (words.Length < 4)
+            return;
+        }
+        MethodInfo method = target.GetComponents<MonoBehaviour>()
+            .SelectMany(b => b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            .FirstOrDefault(m => words[0] == "send" && m.Name == words[2] && m.GetParameters().Length == words.Length - 3);
+        if (method == null)
+            throw new ArgumentException("no such command or method: " + line);
+        if (words.Length < 4)
             target.SendMessage(words[2]);
         else
         {
-            Type type = target.GetComponents<MonoBehaviour>()
-                .SelectMany(b => b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                .First(m => m.Name == words[2] && m.GetParameters().Length == 1).GetParameters()[0].ParameterType;
+            Type type = method.GetParameters()[0].ParameterType;
             target.SendMessage(words[2], type.IsEnum ? Enum.Parse(type, words[3]) : Convert.ChangeType(words[3], type));
         }
     }
