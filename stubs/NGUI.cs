@@ -88,9 +88,12 @@ public static class Localization
         set { PlayerPrefs.SetString("Language", value); }
     }
 
+    private static string[][] rows;
+
     public static string Get(string key)
     {
-        string[][] rows = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources/Localization.txt")).Select(l => l.Split(',')).ToArray();
+        if (rows == null)
+            rows = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources/Localization.txt")).Select(l => l.Split(',')).ToArray();
         int column = Array.IndexOf(rows[0], language);
         string[] row = rows.FirstOrDefault(r => r[0] == key);
         return row != null && column > 0 ? row[column] : key;
