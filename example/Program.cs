@@ -58,11 +58,13 @@ public static class Program
             target.SendMessage("OnClick");
             return;
         }
+        if (words[0] != "send" || words.Length < 3)
+            throw new ArgumentException("no such command: " + line);
         MethodInfo method = target.GetComponents<MonoBehaviour>()
             .SelectMany(b => b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-            .FirstOrDefault(m => words[0] == "send" && m.Name == words[2] && m.GetParameters().Length == words.Length - 3);
+            .FirstOrDefault(m => m.Name == words[2] && m.GetParameters().Length == words.Length - 3);
         if (method == null)
-            throw new ArgumentException("no such command or method: " + line);
+            throw new ArgumentException(words[1] + " has no method " + words[2]);
         if (words.Length < 4)
             target.SendMessage(words[2]);
         else
@@ -74,7 +76,7 @@ public static class Program
 
     static void SendToShown(string method, params object[] value)
     {
-        foreach (GameObject go in GameObject.Roots.ToArray().SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).ToArray())
+        foreach (GameObject go in GameObject.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).ToArray())
         {
             if (!go.activeInHierarchy)
                 continue;

@@ -71,10 +71,9 @@ public static class NGUITools
         return go;
     }
 
-    // Detaches the object at once, then destroys it.
+    // The engine stand-in's Destroy already detaches the object at once.
     public static void Destroy(UnityEngine.Object obj)
     {
-        ((GameObject)obj).transform.parent = null;
         UnityEngine.Object.Destroy(obj);
     }
 }
