@@ -7,10 +7,12 @@ public class MyFacebookManager : MonoBehaviour
 {
 	public UILabel TopBarCoinLabel;
 	public UIButton FacebookAppShareButton;
+	private bool isScreenshotShare; // true: the init and login chain ends in the screenshot share, not the feed
 
 	public void FacebookAppShareForCoins()
 	{
 		Debug.Log("Facebook. FacebookAppShareForCoins");
+		isScreenshotShare = false;
 		if (!FB.IsInitialized)
 		{
 			Debug.Log("Facebook. if (!FB.IsInitialized)");
@@ -31,6 +33,7 @@ public class MyFacebookManager : MonoBehaviour
 	public void FacebookAppShareScreenshot()
 	{
 		Debug.Log("Facebook. FacebookAppShareForCoins");
+		isScreenshotShare = true;
 		if (!FB.IsInitialized)
 		{
 			Debug.Log("Facebook. if (!FB.IsInitialized)");
@@ -79,7 +82,12 @@ public class MyFacebookManager : MonoBehaviour
 
     void FacebookFeed(FBResult result)
     {
-        FacebookFeed();
+        if (!FB.IsLoggedIn)
+            return;
+        if (isScreenshotShare)
+            StartCoroutine(TakeScreenshot());
+        else
+            FacebookFeed();
     }
 	
 	void GiveCoinsForFacebookAppShare(FBResult response)
@@ -108,6 +116,7 @@ public class MyFacebookManager : MonoBehaviour
 		tex.Apply();
 		
         byte[] screenshot = tex.EncodeToPNG();
+        Destroy(tex);
  
         var wwwForm = new WWWForm();
         wwwForm.AddBinaryData("image", screenshot, "InteractiveConsole.png");

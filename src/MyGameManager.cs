@@ -63,7 +63,8 @@ public class MyGameManager : MonoBehaviour
             while ( !www.isDone )
             {
             }
-            File.WriteAllBytes( pPath, www.bytes );
+            if ( string.IsNullOrEmpty( www.error ) )
+                File.WriteAllBytes( pPath, www.bytes );
         }
     }
     
@@ -74,6 +75,7 @@ public class MyGameManager : MonoBehaviour
         while ( !www.isDone )
         {
         }
-        File.WriteAllBytes( pPath, www.bytes );
+        if ( string.IsNullOrEmpty( www.error ) ) // keep the copy already there when the bundled file can't be read
+            File.WriteAllBytes( pPath, www.bytes );
     }
 }

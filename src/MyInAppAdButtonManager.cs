@@ -108,7 +108,8 @@ public class MyInAppAdButtonManager : MonoBehaviour
     	    UITexture texture_icon = gameObject.GetComponentInChildren<UITexture>();
 			texture_icon.mainTexture = www.texture;
             
-            File.WriteAllBytes(localFilePath, www.bytes);
+            if (string.IsNullOrEmpty(www.error))
+                File.WriteAllBytes(localFilePath, www.bytes);
         }
         
         yield return null;

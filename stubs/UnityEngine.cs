@@ -22,7 +22,9 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            GameObject go = (GameObject)obj;
+            GameObject go = obj as GameObject;
+            if (go == null)
+                return; // a texture holds nothing to release here
             go.SetActive(false);
             go.transform.parent = null;
             GameObject.Roots.Remove(go);
@@ -338,25 +340,23 @@ namespace UnityEngine
     // Loads at once: file:// URLs and plain paths from disk, http(s) over the network.
     public class WWW
     {
-        public readonly byte[] bytes;
+        public readonly byte[] bytes = new byte[0];
+        public readonly string error;
 
+        // A failed read leaves the bytes empty and says why in error.
         public WWW(string url)
         {
-            if (url.StartsWith("http://") || url.StartsWith("https://"))
+            try
             {
-                try
-                {
+                if (url.StartsWith("http://") || url.StartsWith("https://"))
                     bytes = new System.Net.WebClient().DownloadData(url);
-                }
-                catch (System.Net.WebException e)
-                {
-                    Debug.Log("WWW " + url + ": " + e.Message);
-                    bytes = new byte[0];
-                }
+                else
+                    bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url);
             }
-            else
+            catch (Exception e) when (e is System.Net.WebException || e is IOException)
             {
-                bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url);
+                error = e.Message;
+                Debug.Log("WWW " + url + ": " + error);
             }
         }
 

@@ -98,6 +98,19 @@ public class GameTests
         Assert.Equal(6, MyDatabaseManager.LoadNumberOfLevelsFromDB(2));
         Assert.Equal("Spanish", MyPlayerPrefsManager.loadLanguage());
 
+        // A bundled database that can't be read leaves the copied one as it was.
+        string bundled = Path.Combine(Application.streamingAssetsPath, "libquest.dll");
+        File.Move(bundled, bundled + ".away");
+        try
+        {
+            Program.StartGame();
+        }
+        finally
+        {
+            File.Move(bundled + ".away", bundled);
+        }
+        Assert.Equal(6, MyDatabaseManager.LoadNumberOfLevelsFromDB(2));
+
         NewPlayer("ja-JP");
         Assert.Equal("English", MyPlayerPrefsManager.loadLanguage());
         Assert.Equal(1, MyPlayerPrefsManager.loadCategoryToPlay());
@@ -226,7 +239,9 @@ public class GameTests
         FB.IsInitialized = FB.IsLoggedIn = false;
         string first = Log(() => Program.Run("send FacebookManager FacebookAppShareScreenshot"));
         Assert.Contains("FB.Login", first);
-        Assert.DoesNotContain("me/photos", first);
+        Assert.Contains("FB.API me/photos POST message=", first);
+        Assert.DoesNotContain("FB.Feed", first);
+        Assert.Equal(1000, Coins());
         Assert.Contains("FB.API me/photos POST message=", Log(() => Program.Run("send FacebookManager FacebookAppShareScreenshot")));
         Assert.Contains("image: ", Log(() => Program.Run("send FacebookManager FacebookTakeScreenshot")));
     }
