@@ -69,7 +69,7 @@ public class MyChooseLevelScreenManager : MonoBehaviour {
 				LevelButtonInstance.GetComponent<MyLevelButtonManager>().LevelText = Level.ToString();
 				// The button name stores the level with an offset of 6000; level 3 becomes "6003".
 				// LevelButtonOnClick reverses this.
-				LevelButtonInstance.name = (6000 + Level).ToString();
+				LevelButtonInstance.name = (MyGameConstants.PREFIX_LEVEL_BUTTON_ID + Level).ToString();
 				UIEventListener.Get(LevelButtonInstance).onClick = LevelButtonOnClick;
 			
             if(MyDatabaseManager.VerifyIfSolvedLevelFromDB(Category, Stage, Level))
@@ -94,7 +94,7 @@ public class MyChooseLevelScreenManager : MonoBehaviour {
 	{
 		GameObject.Find("SoundManager").GetComponent<MySoundManager>().PlaySoundClick();
 		// Reverses the naming in LoadLevelButtons; "6003" gives level 3.
-		int LevelToPlay = int.Parse(ReceivedGO.name) - 6000;
+		int LevelToPlay = int.Parse(ReceivedGO.name) - MyGameConstants.PREFIX_LEVEL_BUTTON_ID;
 		
 		MyPlayerPrefsManager.saveLevelToPlay(LevelToPlay);
 		GameObject.Find("GameManager").GetComponent<MyScreensLoader>().OpenSpecificScreen(MyScreensEnum.PlayScreen);

@@ -78,7 +78,7 @@ public class MyChooseStageScreenManager : MonoBehaviour {
                 StageButtonInstance = NGUITools.AddChild(Grid, EnabledStageButton_Prefab);
                 // The stage number is stored in the name with an offset of 5000; stage 2 becomes
                 // "5002", which StageButtonOnClick decodes.
-                StageButtonInstance.name = (5000 + Stage).ToString();
+                StageButtonInstance.name = (MyGameConstants.PREFIX_STAGE_BUTTON_ID + Stage).ToString();
                 UIEventListener.Get(StageButtonInstance).onClick = StageButtonOnClick;   
 
 				StageButtonInstance.GetComponent<MyStageButtonManager>().StageText = Localization.Get("Stage") + " " + Stage.ToString();
@@ -102,7 +102,7 @@ public class MyChooseStageScreenManager : MonoBehaviour {
                 // Locked buttons get no click listener, so selecting one never saves a stage or
                 // opens a screen.
                 StageButtonInstance = NGUITools.AddChild(Grid, DisabledStageButton_Prefab);
-                StageButtonInstance.name = (5000 + Stage).ToString();
+                StageButtonInstance.name = (MyGameConstants.PREFIX_STAGE_BUTTON_ID + Stage).ToString();
 
 				StageButtonInstance.GetComponent<MyStageButtonManager>().StageText = Localization.Get("Stage") + " " + Stage.ToString();
 				StageButtonInstance.GetComponent<MyStageButtonManager>().StageProgressValue = 0;
@@ -123,7 +123,7 @@ public class MyChooseStageScreenManager : MonoBehaviour {
 	{
 		GameObject.Find("SoundManager").GetComponent<MySoundManager>().PlaySoundClick();
 		// Reverses the name offset; "5002" gives stage 2.
-		int StageToPlay = int.Parse(ReceivedGO.name) - 5000;
+		int StageToPlay = int.Parse(ReceivedGO.name) - MyGameConstants.PREFIX_STAGE_BUTTON_ID;
 		
 		MyPlayerPrefsManager.saveStageToPlay(StageToPlay);
 		GameObject.Find("GameManager").GetComponent<MyScreensLoader>().OpenSpecificScreen(MyScreensEnum.ChooseLevelScreen);
