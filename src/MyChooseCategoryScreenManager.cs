@@ -120,48 +120,48 @@ public class MyChooseCategoryScreenManager : MonoBehaviour {
 		
 		NumberOfSolvedLevel = MyDatabaseManager.GetNumberOfSolvedLevelFromDB(1);
 		NumberOfLevel = MyDatabaseManager.LoadNumberOfLevelsFromDB(1);
-		// Both counts are cast to float first, because integer division would give 0 for any
+		// The solved count is cast to float, because integer division would give 0 for any
 		// partial progress, such as 1 of 3.
-		Button_Category1.GetComponent<MyStageButtonManager>().StageProgressValue = (float)(NumberOfSolvedLevel)/(float)NumberOfLevel;
+		Button_Category1.GetComponent<MyStageButtonManager>().StageProgressValue = (float)NumberOfSolvedLevel/NumberOfLevel;
 		// The int cast truncates rather than rounds, so 2 of 3 shows as 66% and 100% shows only
 		// when every level is solved.
-		CompletionValueInPercentage = (int)((float)(NumberOfSolvedLevel)/(float)NumberOfLevel*100);
+		CompletionValueInPercentage = (int)((float)NumberOfSolvedLevel/NumberOfLevel*100);
 		Button_Category1.GetComponent<MyStageButtonManager>().StageProgressBarText = Localization.Get("Completed") + ":" + CompletionValueInPercentage.ToString() + "%";
 		
 		NumberOfSolvedLevel = MyDatabaseManager.GetNumberOfSolvedLevelFromDB(2);
 		NumberOfLevel = MyDatabaseManager.LoadNumberOfLevelsFromDB(2);
-		Button_Category2.GetComponent<MyStageButtonManager>().StageProgressValue = (float)(NumberOfSolvedLevel)/(float)NumberOfLevel;
-		CompletionValueInPercentage = (int)((float)(NumberOfSolvedLevel)/(float)NumberOfLevel*100);
+		Button_Category2.GetComponent<MyStageButtonManager>().StageProgressValue = (float)NumberOfSolvedLevel/NumberOfLevel;
+		CompletionValueInPercentage = (int)((float)NumberOfSolvedLevel/NumberOfLevel*100);
 		Button_Category2.GetComponent<MyStageButtonManager>().StageProgressBarText = Localization.Get("Completed") + ":" + CompletionValueInPercentage.ToString() + "%";
 		
 		NumberOfSolvedLevel = MyDatabaseManager.GetNumberOfSolvedLevelFromDB(3);
 		NumberOfLevel = MyDatabaseManager.LoadNumberOfLevelsFromDB(3);
-		Button_Category3.GetComponent<MyStageButtonManager>().StageProgressValue = (float)(NumberOfSolvedLevel)/(float)NumberOfLevel;
-		CompletionValueInPercentage = (int)((float)(NumberOfSolvedLevel)/(float)NumberOfLevel*100);
+		Button_Category3.GetComponent<MyStageButtonManager>().StageProgressValue = (float)NumberOfSolvedLevel/NumberOfLevel;
+		CompletionValueInPercentage = (int)((float)NumberOfSolvedLevel/NumberOfLevel*100);
 		Button_Category3.GetComponent<MyStageButtonManager>().StageProgressBarText = Localization.Get("Completed") + ":" + CompletionValueInPercentage.ToString() + "%";
 		
 		NumberOfSolvedLevel = MyDatabaseManager.GetNumberOfSolvedLevelFromDB(4);
 		NumberOfLevel = MyDatabaseManager.LoadNumberOfLevelsFromDB(4);
-		Button_Category4.GetComponent<MyStageButtonManager>().StageProgressValue = (float)(NumberOfSolvedLevel)/(float)NumberOfLevel;
-		CompletionValueInPercentage = (int)((float)(NumberOfSolvedLevel)/(float)NumberOfLevel*100);
+		Button_Category4.GetComponent<MyStageButtonManager>().StageProgressValue = (float)NumberOfSolvedLevel/NumberOfLevel;
+		CompletionValueInPercentage = (int)((float)NumberOfSolvedLevel/NumberOfLevel*100);
 		Button_Category4.GetComponent<MyStageButtonManager>().StageProgressBarText = Localization.Get("Completed") + ":" + CompletionValueInPercentage.ToString() + "%";
 		
 		NumberOfSolvedLevel = MyDatabaseManager.GetNumberOfSolvedLevelFromDB(5);
 		NumberOfLevel = MyDatabaseManager.LoadNumberOfLevelsFromDB(5);
-		Button_Category5.GetComponent<MyStageButtonManager>().StageProgressValue = (float)(NumberOfSolvedLevel)/(float)NumberOfLevel;
-		CompletionValueInPercentage = (int)((float)(NumberOfSolvedLevel)/(float)NumberOfLevel*100);
+		Button_Category5.GetComponent<MyStageButtonManager>().StageProgressValue = (float)NumberOfSolvedLevel/NumberOfLevel;
+		CompletionValueInPercentage = (int)((float)NumberOfSolvedLevel/NumberOfLevel*100);
 		Button_Category5.GetComponent<MyStageButtonManager>().StageProgressBarText = Localization.Get("Completed") + ":" + CompletionValueInPercentage.ToString() + "%";
 		
 		NumberOfSolvedLevel = MyDatabaseManager.GetNumberOfSolvedLevelFromDB(6);
 		NumberOfLevel = MyDatabaseManager.LoadNumberOfLevelsFromDB(6);
-		Button_Category6.GetComponent<MyStageButtonManager>().StageProgressValue = (float)(NumberOfSolvedLevel)/(float)NumberOfLevel;
-		CompletionValueInPercentage = (int)((float)(NumberOfSolvedLevel)/(float)NumberOfLevel*100);
+		Button_Category6.GetComponent<MyStageButtonManager>().StageProgressValue = (float)NumberOfSolvedLevel/NumberOfLevel;
+		CompletionValueInPercentage = (int)((float)NumberOfSolvedLevel/NumberOfLevel*100);
 		Button_Category6.GetComponent<MyStageButtonManager>().StageProgressBarText = Localization.Get("Completed") + ":" + CompletionValueInPercentage.ToString() + "%";
 		
 		NumberOfSolvedLevel = MyDatabaseManager.GetNumberOfSolvedLevelFromDB(7);
 		NumberOfLevel = MyDatabaseManager.LoadNumberOfLevelsFromDB(7);
-		Button_Category7.GetComponent<MyStageButtonManager>().StageProgressValue = (float)(NumberOfSolvedLevel)/(float)NumberOfLevel;
-		CompletionValueInPercentage = (int)((float)(NumberOfSolvedLevel)/(float)NumberOfLevel*100);
+		Button_Category7.GetComponent<MyStageButtonManager>().StageProgressValue = (float)NumberOfSolvedLevel/NumberOfLevel;
+		CompletionValueInPercentage = (int)((float)NumberOfSolvedLevel/NumberOfLevel*100);
 		Button_Category7.GetComponent<MyStageButtonManager>().StageProgressBarText = Localization.Get("Completed") + ":" + CompletionValueInPercentage.ToString() + "%";		
 	}
 }

@@ -85,7 +85,7 @@ public class MyChooseStageScreenManager : MonoBehaviour {
 
                 int NumberOfLevel = MyDatabaseManager.LoadNumberOfLevelsFromDB(Category, Stage);
                 int NumberOfSolvedLevel = MyDatabaseManager.GetNumberOfSolvedLevelFromDB(Category, Stage);
-                StageButtonInstance.GetComponent<MyStageButtonManager>().StageProgressValue = (float)(NumberOfSolvedLevel)/(float)NumberOfLevel;
+                StageButtonInstance.GetComponent<MyStageButtonManager>().StageProgressValue = (float)NumberOfSolvedLevel/NumberOfLevel;
                 StageButtonInstance.GetComponent<MyStageButtonManager>().StageProgressBarText = NumberOfSolvedLevel.ToString() + "/" + NumberOfLevel.ToString();
                 // A stage counts as solved only when its solved count equals its level count.
                 if(NumberOfSolvedLevel == NumberOfLevel)
