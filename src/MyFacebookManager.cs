@@ -66,7 +66,7 @@ public class MyFacebookManager : MonoBehaviour
 	private void FacebookFeed()
 	{
 		Debug.Log("Facebook. FacebookFeed()");
-		FB.Feed(link:"http://play.google.com/store/apps/details?id=com.dratavan.guessthesound", linkName:"DrataVan", linkCaption:"www.dratavan.example", linkDescription:Localization.Get("AppDescription"), callback:GiveCoinsForFacebookAppShare);
+		FB.Feed(link:MyGameConstants.APP_WEB_URL, linkName:MyGameConstants.COMPANY_NAME, linkCaption:MyGameConstants.COMPANY_URL, linkDescription:Localization.Get("AppDescription"), callback:GiveCoinsForFacebookAppShare);
 		
 		int pCurrentCoinAmount = MyPlayerPrefsManager.loadCoin();
 		MyPlayerPrefsManager.saveCoin(pCurrentCoinAmount + MyGameConstants.COIN_FACEBOOK_APP_SHARE);

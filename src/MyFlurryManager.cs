@@ -38,7 +38,7 @@ public class MyFlurryManager : MonoBehaviour
 	
 	void Start () 
 	{
-		FlurryAndroid.onStartSession("YOUR_FLURRY_API_KEY", true, false);
+		FlurryAndroid.onStartSession(MyGameConstants.FLURRY_APP_API_KEY, true, false);
 	}
 
 	public void ShowBanner(MyBannerSizeEnum selectedBannerSize)

@@ -40,8 +40,8 @@ public class MyGameManager : MonoBehaviour
             }
             if ( i >= MyGameConstants.AVAILABLE_LANGUAGES.Length )
             {
-                Localization.language = "English";
-                MyPlayerPrefsManager.saveLanguage( "English" );
+                Localization.language = MyGameConstants.DEFAULT_LANGUAGE;
+                MyPlayerPrefsManager.saveLanguage( MyGameConstants.DEFAULT_LANGUAGE );
                 MyGameConstants.SetCategory();
             }
         }
