@@ -85,8 +85,7 @@ public class MyChooseCategoryScreenManager : MonoBehaviour {
 	{
         RefreshTopBarText();
         RefreshCategoriesCompletion();
-		GameObject obj = GameObject.Find("/UI Root/Camera/ChooseCategoryScreen/Scrollview");
-		obj.GetComponent<UIScrollBar>().value = 0;
+		GameObject.Find("/UI Root/Camera/ChooseCategoryScreen/Scrollview").GetComponent<UIScrollBar>().value = 0;
 	}
 	
 	/// <summary>

@@ -83,8 +83,7 @@ public class MyChooseLevelScreenManager : MonoBehaviour {
 		}
 		Grid.GetComponent<UIGrid>().Reposition();
 		
-		GameObject obj = GameObject.Find("/UI Root/Camera/ChooseLevelScreen/Scrollview");
-		obj.GetComponent<UIScrollBar>().value = 0;
+		GameObject.Find("/UI Root/Camera/ChooseLevelScreen/Scrollview").GetComponent<UIScrollBar>().value = 0;
 
 		Reader.Close();
 		DBManager.CloseSqlConnection();

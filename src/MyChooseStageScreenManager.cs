@@ -112,8 +112,7 @@ public class MyChooseStageScreenManager : MonoBehaviour {
 		}
 		Grid.GetComponent<UIGrid>().Reposition();
         
-		GameObject obj = GameObject.Find("/UI Root/Camera/ChooseStageScreen/Scrollview");
-		obj.GetComponent<UIScrollBar>().value = 0;
+		GameObject.Find("/UI Root/Camera/ChooseStageScreen/Scrollview").GetComponent<UIScrollBar>().value = 0;
 		
 		Reader.Close();
 		DBManager.CloseSqlConnection();

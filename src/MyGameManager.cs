@@ -57,7 +57,7 @@ public class MyGameManager : MonoBehaviour
     {
         string pPath = Application.persistentDataPath + "/" + filename;
     
-        if ( !System.IO.File.Exists( pPath ) )
+        if ( !File.Exists( pPath ) )
         {
             WWW www = new WWW ( Application.streamingAssetsPath + "/" + filename ); // we can use this both for web and mac
             while ( !www.isDone )
