@@ -32,7 +32,7 @@ public class MyFacebookManager : MonoBehaviour
 
 	public void FacebookAppShareScreenshot()
 	{
-		Debug.Log("Facebook. FacebookAppShareForCoins");
+		Debug.Log("Facebook. FacebookAppShareScreenshot");
 		isScreenshotShare = true;
 		if (!FB.IsInitialized)
 		{
@@ -60,7 +60,7 @@ public class MyFacebookManager : MonoBehaviour
 	private void FacebookLogin()
 	{
 		Debug.Log("Facebook. FacebookLogin()");
-		FB.Login("email", FacebookFeed);
+		FB.Login("email", FacebookLoginCallback);
 	}
 	
 	private void FacebookFeed()
@@ -80,7 +80,7 @@ public class MyFacebookManager : MonoBehaviour
 		FacebookAppShareButton.isEnabled = false;
 	}
 
-    void FacebookFeed(FBResult result)
+    void FacebookLoginCallback(FBResult result)
     {
         if (!FB.IsLoggedIn)
             return;
